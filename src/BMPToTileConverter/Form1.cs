@@ -39,15 +39,15 @@ namespace BMPToTileConverter
                 numBytes = Convert.ToInt32(file_info.Length);
                 bmp = new byte[numBytes];
                 FileStream fstream = File.OpenRead(path);
-                fstream.Read(bmp, 0, Convert.ToInt32(numBytes));
+                fstream.Read(bmp, 0, numBytes);
                 fstream.Close();
 
                 //получение данных bmp файла
-                width = Convert.ToInt32(bmp[18] | (bmp[19] << 8) | (bmp[20] << 16) | (bmp[21] << 24));           //ширина файла, записывается как 4х байтное дополненное значение
+                width = bmp[18] | (bmp[19] << 8) | (bmp[20] << 16) | (bmp[21] << 24);           //ширина файла, записывается как 4х байтное дополненное значение
                 width += width % 32;
-                height = Convert.ToInt32(bmp[22] | (bmp[23] << 8) | (bmp[24] << 16) | (bmp[25] << 24));          //высота файла
-                color = Convert.ToInt32(bmp[28] | (bmp[29] << 8));          //глубина бита на пиксель
-                offset = Convert.ToInt32(bmp[10] | (bmp[11] << 8) | (bmp[12] << 16) | (bmp[13] << 24));          //смещение до начала записи
+                height = bmp[22] | (bmp[23] << 8) | (bmp[24] << 16) | (bmp[25] << 24);          //высота файла
+                color = bmp[28] | (bmp[29] << 8);          //глубина бита на пиксель
+                offset = bmp[10] | (bmp[11] << 8) | (bmp[12] << 16) | (bmp[13] << 24);          //смещение до начала записи
 
                 if ((width == 160) && (height == 120) && (color == 1) && (bmp[0] == 0x42) && ((bmp[1] == 0x4D)))    //проверка на совпадение с требованием
                 {
